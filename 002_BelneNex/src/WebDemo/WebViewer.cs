@@ -7,6 +7,8 @@ using System.Threading;
 
 namespace WebEcs
 {
+	using AutoDialog;
+
 	public class WebViewer : Form
 	{
 private WebBrowser webBrowser;
@@ -145,6 +147,7 @@ public WebViewer(MedicaidNyMain mainIn)
     // LOGPIXELSX and LOGPIXELSY
     int iDpiX = NativeWin32.GetDeviceCaps(dc, 88);
     int iDpiY = NativeWin32.GetDeviceCaps(dc, 90);
+    graphic.ReleaseHdc(dc);
     if(iDpiX == 120 && iDpiY == 120)
     {
 	iSelectButtonX = 435;

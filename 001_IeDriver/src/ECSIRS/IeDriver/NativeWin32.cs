@@ -11,6 +11,12 @@ namespace WebEcs
 		// SendMessageTimeout flags
 		public const uint SMTO_ABORTIFHUNG = 0x0002;
 
+		// Window messages and mouse events
+		public const uint WM_SETTEXT = 0x000C;
+		public const uint BM_CLICK = 0x00F5;
+		public const uint MOUSEEVENTF_LEFTDOWN = 0x0002;
+		public const uint MOUSEEVENTF_LEFTUP = 0x0004;
+
 		/// <summary>
 		/// Register a window message name (e.g. WM_HTML_GETOBJECT) and get its message id.
 		/// </summary>
@@ -29,6 +35,36 @@ namespace WebEcs
 		[DllImport("oleacc.dll", PreserveSig = false)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		public static extern object ObjectFromLresult(UIntPtr lResult, [MarshalAs(UnmanagedType.LPStruct)] Guid refiid, IntPtr wParam);
+
+		/// <summary>
+		/// Find a top-level window by its class and title.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
+		public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+		/// <summary>
+		/// Find a child window by its class and title.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
+		public static extern IntPtr FindWindowEx(IntPtr hwndParent, IntPtr hwndChildAfter, string lpszClass, string lpszWindow);
+
+		/// <summary>
+		/// Send a message with a text parameter (e.g. WM_SETTEXT, BM_CLICK) to a window.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, string lParam);
+
+		/// <summary>
+		/// Move the mouse cursor to a screen point.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern bool SetCursorPos(int X, int Y);
+
+		/// <summary>
+		/// Synthesize a mouse button press or release.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern void mouse_event(uint dwFlags, int dx, int dy, uint dwData, int dwExtraInfo);
 
 		/// <summary>
 		/// Get a device capability (e.g. LOGPIXELSX = 88, LOGPIXELSY = 90) of a device context.

@@ -13,7 +13,6 @@ using System.Security.Cryptography.X509Certificates;
 using Microsoft.Win32;
 
 using WebEngine;
-using IeDriver;
 using AutoDialog;
 
 namespace WebEcs
@@ -63,9 +62,9 @@ namespace WebEcs
         //*************************
         #region
 
-        public IeDriver.IeDriver ieDriver = null;
+        public IeDriver ieDriver = null;
         public WebEngine.WebDriver webDriver = null;
-        public WebEngine.WebViewer webViewer = null;
+        public WebViewer webViewer = null;
         public WebEngine.WebScript webScript = null;
         #endregion
 
@@ -210,7 +209,7 @@ namespace WebEcs
             //*****************************
             //    Exiting Application
             //*****************************
-            QuitWebAgent("Medicaid NY");
+            QuitWebEcs();
         }
 
         #endregion //Constructor
