@@ -11,6 +11,8 @@ using System.Text;
 using Microsoft.Win32;
 using mshtml;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("mono-webkit")]
+
 namespace SHDocVw
 {
 	public enum tagREADYSTATE { READYSTATE_UNINITIALIZED = 0, READYSTATE_LOADING = 1, READYSTATE_LOADED = 2, READYSTATE_INTERACTIVE = 3, READYSTATE_COMPLETE = 4 }
@@ -107,6 +109,9 @@ namespace SHDocVw
 		{
 			Navigate(document.url, "GET", null, null, false);
 		}
+
+		internal bool CanGoBack { get { return iHistoryIndex > 0; } }
+		internal bool CanGoForward { get { return iHistoryIndex < alHistory.Count - 1; } }
 
 		public void GoBack()
 		{

@@ -121,18 +121,30 @@ namespace WebEngine
         //************************************************************
         //   Fields, buttons, check boxes, links and drop boxes
         //************************************************************
+        public HtmlElement GetElement(string sElementName)
+        {
+            foreach (HtmlElement element in webBrowser.Document.All)
+            {
+                if (element.Name.Equals(sElementName) || element.Id.Equals(sElementName))
+                {
+                    return element;
+                }
+            }
+            return null;
+        }
+
         public void SetEditBoxValue(string sEditBoxName, string sValue)
         {
             WriteCaptureLogMessage("Setting a value on edit box '" + sEditBoxName + "'", 0);
-            HtmlElement element = webBrowser.Document.All[sEditBoxName];
-            element.Focus();
+            HtmlElement element = GetElement(sEditBoxName);
+            element.InvokeMember("focus");
             element.SetAttribute("value", sValue);
         }
 
         public void ClickButton(string sButtonName)
         {
             WriteCaptureLogMessage("Clicking on button '" + sButtonName + "'", 0);
-            webBrowser.Document.All[sButtonName].InvokeMember("click");
+            GetElement(sButtonName).InvokeMember("click");
         }
 
         public void ClickCheckbox(string sCheckName)
@@ -167,7 +179,7 @@ namespace WebEngine
         //************************************************************
         public bool SetDropBoxValueAlternate(string sDropBoxName, string sValue)
         {
-            HtmlElement dropBox = webBrowser.Document.All[sDropBoxName];
+            HtmlElement dropBox = GetElement(sDropBoxName);
             foreach (HtmlElement option in dropBox.GetElementsByTagName("OPTION"))
             {
                 if (option.InnerText.Trim().ToUpper().StartsWith(sValue.Trim().ToUpper()))
