@@ -11,6 +11,43 @@ using Xunit;
 namespace WebEcs.Tests
 {
 	/// <summary>
+	/// The stand-in eMedNY site on 127.0.0.1, with its users and its outbox files.
+	/// </summary>
+	public class EmedNy : IDisposable
+	{
+		public readonly string sData = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
+		public readonly string sUrl;
+		private readonly Process process;
+
+		public EmedNy(string sUsers, params string[] sOutbox)
+		{
+			Directory.CreateDirectory(System.IO.Path.Combine(sData, "outbox"));
+			File.WriteAllText(System.IO.Path.Combine(sData, "users.txt"), sUsers);
+			foreach (string sFile in sOutbox)
+			{
+				File.WriteAllText(System.IO.Path.Combine(sData, "outbox", sFile), "ISA*" + sFile);
+			}
+			int iPort = 30000 + new Random().Next(20000);
+			sUrl = "http://127.0.0.1:" + iPort + "/";
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EmedNySite.exe") + "\" " + iPort + " \"" + sData + "\"");
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			process = Process.Start(start);
+			process.StandardOutput.ReadLine();
+		}
+
+		public string Read(string sName)
+		{
+			return File.ReadAllText(System.IO.Path.Combine(sData, sName));
+		}
+
+		public void Dispose()
+		{
+			process.Kill();
+		}
+	}
+
+	/// <summary>
 	/// A working folder for the agent, holding its startup script and a copy of its web script.
 	/// </summary>
 	public class Agent
@@ -59,6 +96,21 @@ namespace WebEcs.Tests
 			start.UseShellExecute = false;
 			start.EnvironmentVariables["MONO_BROWSER_ENGINE"] = "webkit";
 			return Process.Start(start);
+		}
+
+		/// <summary>
+		/// Start the agent against a site and wait until it ends by itself.
+		/// </summary>
+		public string Run()
+		{
+			Process process = Start();
+			Assert.True(process.WaitForExit(120000), "agent did not end");
+			return Capture;
+		}
+
+		public string[] Downloaded()
+		{
+			return Directory.GetFiles(Path(ECS + "McdNyDownload")).Select(f => System.IO.Path.GetFileName(f)).OrderBy(f => f).ToArray();
 		}
 
 		public bool WaitFor(Func<bool> done, int iSeconds)

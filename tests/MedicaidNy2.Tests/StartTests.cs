@@ -20,7 +20,8 @@ namespace WebEcs.Tests
 		{
 			Agent agent = new Agent(STARTUP);
 			Process process = agent.Start();
-			Assert.True(agent.WaitFor(() => agent.Read(Agent.ECS + "WebEcsCapture.ccs").Contains("Navigating to URL http://127.0.0.1:9/Login.aspx"), 60));
+			Assert.True(agent.WaitFor(() => agent.Read(Agent.ECS + "WebEcsCapture.ccs").Contains("The URL could not be retrieved"), 60));
+			Assert.Contains("<ErrorCode>3</ErrorCode>", agent.Read(Agent.ECS + "WebEcsError.ccs"));
 			File.WriteAllText(agent.Path(Agent.ECS + "WebEcsAbort.ccs"), "");
 			Assert.True(process.WaitForExit(60000));
 
@@ -28,6 +29,7 @@ namespace WebEcs.Tests
 			Assert.Contains("<CaptureMessage>[", sCapture);
 			Assert.Contains("] Medicaid NY WebEcs Agent Started</CaptureMessage>", sCapture);
 			Assert.Contains("Running in Testing Mode", sCapture);
+			Assert.Contains("Navigating to URL http://127.0.0.1:9/Login.aspx", sCapture);
 			Assert.Contains("iDpiX = ", sCapture);
 			Assert.EndsWith("Medicaid NY WebEcs Agent Did NOT Finish Successfully</CaptureMessage>\n</WebEcsCapture>", sCapture.Replace("\r", ""));
 			Assert.Contains("<ErrorCode>10</ErrorCode>", agent.Read(Agent.ECS + "WebEcsError.ccs"));
