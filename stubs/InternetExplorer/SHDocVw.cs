@@ -153,7 +153,7 @@ namespace SHDocVw
 		/// Load a URL into this browser; an attachment is saved into IE's download directory
 		/// and the page stays.
 		/// </summary>
-		public void Navigate(string sUrl, string sMethod, byte[] bBody, string sContentType, bool bAddHistory)
+		internal void Navigate(string sUrl, string sMethod, byte[] bBody, string sContentType, bool bAddHistory)
 		{
 			if (sUrl.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase))
 			{

@@ -51,7 +51,10 @@ namespace WebEcs.Tests
 
 		public Site()
 		{
-			int iPort = 20000 + new Random().Next(20000);
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int iPort = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
 			sRoot = "http://127.0.0.1:" + iPort + "/";
 			listener.Prefixes.Add(sRoot);
 			listener.AuthenticationSchemeSelectorDelegate = r => r.Url.AbsolutePath.StartsWith("/secure") ? AuthenticationSchemes.Basic : AuthenticationSchemes.Anonymous;

@@ -27,7 +27,10 @@ namespace WebEcs.Tests
 			{
 				File.WriteAllText(System.IO.Path.Combine(sData, "outbox", sFile), "ISA*" + sFile);
 			}
-			int iPort = 30000 + new Random().Next(20000);
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			free.Start();
+			int iPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
 			sUrl = "http://127.0.0.1:" + iPort + "/";
 			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EmedNySite.exe") + "\" " + iPort + " \"" + sData + "\"");
 			start.UseShellExecute = false;
