@@ -13,10 +13,42 @@ using mshtml;
 namespace Mono.WebKit
 {
 	/// <summary>
+	/// The node members that the document and its elements answer alike.
+	/// </summary>
+	public class DomNode
+	{
+		public INode InsertBefore(INode newChild, INode refChild) { throw WebBrowser.No(); }
+		public INode ReplaceChild(INode newChild, INode oldChild) { throw WebBrowser.No(); }
+		public INode RemoveChild(INode child) { throw WebBrowser.No(); }
+		public INode AppendChild(INode child) { throw WebBrowser.No(); }
+		public void FireEvent(string eventName) { throw WebBrowser.No(); }
+		public void AttachEventHandler(string eventName, EventHandler handler) { }
+		public void DetachEventHandler(string eventName, EventHandler handler) { }
+		public void AttachEventHandler(string eventName, Delegate handler) { }
+		public void DetachEventHandler(string eventName, Delegate handler) { }
+		public IAttributeCollection Attributes { get { throw WebBrowser.No(); } }
+		public INodeList ChildNodes { get { throw WebBrowser.No(); } }
+		public IntPtr AccessibleObject { get { throw WebBrowser.No(); } }
+		public event NodeEventHandler Click;
+		public event NodeEventHandler DoubleClick;
+		public event NodeEventHandler KeyDown;
+		public event NodeEventHandler KeyPress;
+		public event NodeEventHandler KeyUp;
+		public event NodeEventHandler MouseDown;
+		public event NodeEventHandler MouseEnter;
+		public event NodeEventHandler MouseLeave;
+		public event NodeEventHandler MouseMove;
+		public event NodeEventHandler MouseOver;
+		public event NodeEventHandler MouseUp;
+		public event NodeEventHandler OnFocus;
+		public event NodeEventHandler OnBlur;
+	}
+
+	/// <summary>
 	/// The browser's current document. A view bound to an element (an element's Owner) is equal to
 	/// the document, and its InvokeScript("eval ('name()');") calls the element's method.
 	/// </summary>
-	public class DomDocument : IDocument
+	public class DomDocument : DomNode, IDocument
 	{
 		private readonly WebBrowser browser;
 		private readonly DomElement bound;
@@ -107,17 +139,6 @@ namespace Mono.WebKit
 		public event EventHandler LoadStopped;
 
 		// INode
-		public INode InsertBefore(INode newChild, INode refChild) { throw WebBrowser.No(); }
-		public INode ReplaceChild(INode newChild, INode oldChild) { throw WebBrowser.No(); }
-		public INode RemoveChild(INode child) { throw WebBrowser.No(); }
-		public INode AppendChild(INode child) { throw WebBrowser.No(); }
-		public void FireEvent(string eventName) { throw WebBrowser.No(); }
-		public void AttachEventHandler(string eventName, EventHandler handler) { }
-		public void DetachEventHandler(string eventName, EventHandler handler) { }
-		public void AttachEventHandler(string eventName, Delegate handler) { }
-		public void DetachEventHandler(string eventName, Delegate handler) { }
-		public IAttributeCollection Attributes { get { throw WebBrowser.No(); } }
-		public INodeList ChildNodes { get { throw WebBrowser.No(); } }
 		public INode FirstChild { get { return DocumentElement; } }
 		public INode LastChild { get { return DocumentElement; } }
 		public string LocalName { get { return "#document"; } }
@@ -125,26 +146,12 @@ namespace Mono.WebKit
 		public INode Parent { get { return null; } }
 		public INode Previous { get { return null; } }
 		public string Value { get { return null; } set { throw WebBrowser.No(); } }
-		public IntPtr AccessibleObject { get { throw WebBrowser.No(); } }
-		public event NodeEventHandler Click;
-		public event NodeEventHandler DoubleClick;
-		public event NodeEventHandler KeyDown;
-		public event NodeEventHandler KeyPress;
-		public event NodeEventHandler KeyUp;
-		public event NodeEventHandler MouseDown;
-		public event NodeEventHandler MouseEnter;
-		public event NodeEventHandler MouseLeave;
-		public event NodeEventHandler MouseMove;
-		public event NodeEventHandler MouseOver;
-		public event NodeEventHandler MouseUp;
-		public event NodeEventHandler OnFocus;
-		public event NodeEventHandler OnBlur;
 	}
 
 	/// <summary>
 	/// An element of the current document; "value" is its live value, as a browser gives it.
 	/// </summary>
-	public class DomElement : IElement
+	public class DomElement : DomNode, IElement
 	{
 		private readonly WebBrowser browser;
 		internal readonly HTMLElementClass element;
@@ -231,33 +238,6 @@ namespace Mono.WebKit
 		public string Style { get { throw WebBrowser.No(); } set { throw WebBrowser.No(); } }
 		public int TabIndex { get { throw WebBrowser.No(); } set { throw WebBrowser.No(); } }
 		public Stream ContentStream { get { throw WebBrowser.No(); } }
-
-		// INode
-		public INode InsertBefore(INode newChild, INode refChild) { throw WebBrowser.No(); }
-		public INode ReplaceChild(INode newChild, INode oldChild) { throw WebBrowser.No(); }
-		public INode RemoveChild(INode child) { throw WebBrowser.No(); }
-		public INode AppendChild(INode child) { throw WebBrowser.No(); }
-		public void FireEvent(string eventName) { throw WebBrowser.No(); }
-		public void AttachEventHandler(string eventName, EventHandler handler) { }
-		public void DetachEventHandler(string eventName, EventHandler handler) { }
-		public void AttachEventHandler(string eventName, Delegate handler) { }
-		public void DetachEventHandler(string eventName, Delegate handler) { }
-		public IAttributeCollection Attributes { get { throw WebBrowser.No(); } }
-		public INodeList ChildNodes { get { throw WebBrowser.No(); } }
-		public IntPtr AccessibleObject { get { throw WebBrowser.No(); } }
-		public event NodeEventHandler Click;
-		public event NodeEventHandler DoubleClick;
-		public event NodeEventHandler KeyDown;
-		public event NodeEventHandler KeyPress;
-		public event NodeEventHandler KeyUp;
-		public event NodeEventHandler MouseDown;
-		public event NodeEventHandler MouseEnter;
-		public event NodeEventHandler MouseLeave;
-		public event NodeEventHandler MouseMove;
-		public event NodeEventHandler MouseOver;
-		public event NodeEventHandler MouseUp;
-		public event NodeEventHandler OnFocus;
-		public event NodeEventHandler OnBlur;
 	}
 
 	/// <summary>

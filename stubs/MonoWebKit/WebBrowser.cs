@@ -8,7 +8,6 @@ using System.Threading;
 using Mono.WebBrowser;
 using Mono.WebBrowser.DOM;
 using SHDocVw;
-using mshtml;
 
 namespace Mono.WebKit
 {
@@ -77,7 +76,7 @@ namespace Mono.WebKit
 
 		public void ExecuteScript(string script)
 		{
-			Act(() => ((HTMLWindow2Class)((HTMLDocumentClass)ie.Document).Script).execScript(script, "javascript"));
+			document.InvokeScript(script);
 		}
 
 		public bool Initialized { get { return true; } }
