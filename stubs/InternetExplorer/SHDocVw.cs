@@ -71,6 +71,7 @@ namespace SHDocVw
 		private readonly List<string> alHistory = new List<string>();
 		private int iHistoryIndex = -1;
 		private HTMLDocumentClass document;
+		private bool bQuit;
 
 		public InternetExplorerClass() : this(true)
 		{
@@ -135,8 +136,16 @@ namespace SHDocVw
 		{
 		}
 
+		/// <summary>
+		/// Close the window; a closed window's object is gone, as a COM object that lost its server.
+		/// </summary>
 		public void Quit()
 		{
+			if (bQuit)
+			{
+				throw new System.Runtime.InteropServices.COMException("The object invoked has disconnected from its clients.", unchecked((int)0x80010108));
+			}
+			bQuit = true;
 			lock (ShellWindowsClass.alWindows)
 			{
 				ShellWindowsClass.alWindows.Remove(this);

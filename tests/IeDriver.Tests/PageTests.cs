@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using SHDocVw;
 using mshtml;
 using Xunit;
@@ -120,6 +121,13 @@ namespace WebEcs.Tests
 			return ((HTMLInputElement)doc.all.item("batchType", 0)).value;
 		}
 
+		private static string Finishes(Func<string> setDropBox)
+		{
+			Task<string> task = Task.Run(setDropBox);
+			Assert.True(task.Wait(30000), "the drop box search did not end");
+			return task.Result;
+		}
+
 		[Fact]
 		public void OptionIsSelectedWhenFoundAndNotWhenMissing()
 		{
@@ -128,6 +136,7 @@ namespace WebEcs.Tests
 			Assert.True(pages.driver.SetDropBoxSelectedValue("batchType", "Eligibility", true));
 			Assert.Equal("2", Selected(pages));
 			Assert.Equal("Eligibility 270", pages.driver.SetDropBoxReturnValue("batchType", "elig", true));
+			Assert.Equal("", Finishes(() => pages.driver.SetDropBoxReturnValue("batchType", "Remittance", true)));
 			Assert.False(pages.driver.SetDropBoxSelectedValue("batchType", "Remittance", true));
 			Assert.False(pages.driver.SetDropBoxSelectedValue("otherBox", "Claims", true));
 		}
@@ -141,6 +150,10 @@ namespace WebEcs.Tests
 			Assert.Equal("3", Selected(pages));
 			pages.Open("box.html", "Box", BOX);
 			Assert.Equal("Claims Status 276", pages.driver.SetDropBoxWithFilters("batchType", "Claims", "Status", "276", true));
+			pages.Open("box.html", "Box", BOX);
+			Assert.Equal("", Finishes(() => pages.driver.SetDropBoxWithFilter("batchType", "Claims", "999", true)));
+			pages.Open("box.html", "Box", BOX);
+			Assert.Equal("", Finishes(() => pages.driver.SetDropBoxWithFilters("batchType", "Claims", "Status", "999", true)));
 		}
 	}
 }

@@ -40,6 +40,27 @@ namespace WebEcs.Tests
 	}
 
 	/// <summary>
+	/// A browser whose page never finishes loading, as on a stalled download.
+	/// </summary>
+	public class StalledBrowser : InternetExplorer
+	{
+		public object Document { get { return null; } }
+		public int HWND { get { return 0; } }
+		public bool Visible { get; set; }
+		public bool Busy { get { return true; } }
+		public tagREADYSTATE ReadyState { get { return tagREADYSTATE.READYSTATE_LOADING; } }
+		public string LocationURL { get { return "about:blank"; } }
+		public string LocationName { get { return ""; } }
+		public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers) { }
+		public void Refresh() { }
+		public void GoBack() { }
+		public void GoForward() { }
+		public void Stop() { }
+		public void Quit() { }
+		public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt, ref object pvaIn, ref object pvaOut) { }
+	}
+
+	/// <summary>
 	/// A small HTTP site on 127.0.0.1 for the jobs that need HTTP: it echoes what it is sent,
 	/// redirects, stores uploads and serves a file behind Basic credentials.
 	/// </summary>

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Xml;
 using Xunit;
 
@@ -36,6 +38,8 @@ namespace WebEcs.Tests
 			Assert.True(driver.LookForIeWindowByTitle("Session Page 7f3"));
 			driver.Quit();
 			Assert.False(driver.LookForIeWindowByTitle("Session Page 7f3"));
+			// Its finalizer meets the browser already quit
+			typeof(IeDriver).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(driver, null);
 		}
 
 		[Fact]
@@ -60,6 +64,9 @@ namespace WebEcs.Tests
 
 			pages.driver.OpenUrl(pages.Write("opened.html", "Opened Page 91c", "z"), true);
 			Assert.True(pages.driver.CheckForAndCloseNewIeWindow("Opened Page 91c"));
+
+			IeDriver stalled = new IeDriver(new StalledBrowser(), new XmlTextWriter(new StringWriter()));
+			Assert.True(Task.Run(() => stalled.WaitForPageLoad()).Wait(90000), "WaitForPageLoad did not give up");
 		}
 
 		[Fact]

@@ -1,11 +1,12 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace WebEcs.Tests
 {
 	public class WebsiteTests
 	{
-		private const string USERS = "ECSUSER Secret#1\nOLDUSER Old#1 expired\nSOONUSER Soon#1 expiring\n";
+		private const string USERS = "ECSUSER Secret#1\nOLDUSER Old#1 expired\nSOONUSER Soon#1 expiring\nSAMEUSER New#2 expired\n";
 		private static readonly string[] OUTBOX = { "R261129.x12", "R261130.x12", "R261201.x12", "R261202.x12", "261129.835", "261130.835", "261201.835", "261202.835" };
 
 		private static string Startup(string sUser, string sPassword, string sMode, string sFrom, string sThru)
@@ -58,6 +59,11 @@ namespace WebEcs.Tests
 				Assert.Contains("<PasswordChange>New#2</PasswordChange>", expired.Read(Agent.ECS + "WebEcsStatus.ccs"));
 				Assert.Contains("OLDUSER New#2", site.Read("users.txt"));
 				Assert.Equal(new[] { "R261201.x12" }, expired.Downloaded());
+
+				Agent rejected = new Agent(Startup("SAMEUSER", "New#2", "Download", "12012026", "12012026"), site.sUrl);
+				Assert.EndsWith("Did NOT Finish Successfully</CaptureMessage>\n</WebEcsCapture>", rejected.Run().Replace("\r", ""));
+				Assert.Contains("Password Change Failed", rejected.Read(Agent.ECS + "WebEcsError.ccs"));
+				Assert.DoesNotContain("PasswordChange", rejected.Read(Agent.ECS + "WebEcsStatus.ccs"));
 			}
 		}
 
@@ -69,7 +75,13 @@ namespace WebEcs.Tests
 				Agent agent = new Agent(Startup("ECSUSER", "Secret#1", "UploadDownload", "261202", ""), site.sUrl);
 				Directory.CreateDirectory(agent.Path(Agent.ECS + "McdNyUpload"));
 				File.WriteAllText(agent.Path(Agent.ECS + "McdNyUpload/claims.x12"), "ISA*00*claims");
+				File.WriteAllText(agent.Path(Agent.ECS + "McdNyUpload/claims2.x12"), "ISA*00*claims2");
 				string sCapture = agent.Run();
+				foreach (string sFile in new[] { "claims.x12", "claims2.x12" })
+				{
+					Assert.Contains("to set upload file name '" + agent.Path(Agent.ECS + "McdNyUpload/" + sFile) + "'", sCapture);
+				}
+				Assert.Equal(2, Regex.Matches(sCapture, "An Error occurred with upload file submission").Count);
 				Assert.Contains("Found option '837' for drop box 'ctl00$ContentPlaceHolder1$ddlBatchType'", sCapture);
 				Assert.Contains("Cannot answer the Choose File to Upload dialog", sCapture);
 				Assert.Contains("An Error occurred with upload file submission", sCapture);

@@ -44,6 +44,9 @@ private bool bMouseClickSubmit = false;
 
 private bool bServerError = false;
 
+// Index of the next file of the upload folder to upload
+private int iUploadFile = 0;
+
 private int iSelectButtonX = 420;
 
 private int iSelectButtonY = 220;
@@ -148,6 +151,7 @@ public WebViewer(MedicaidNyMain mainIn)
     int iDpiX = NativeWin32.GetDeviceCaps(dc, 88);
     int iDpiY = NativeWin32.GetDeviceCaps(dc, 90);
     graphic.ReleaseHdc(dc);
+    graphic.Dispose();
     if(iDpiX == 120 && iDpiY == 120)
     {
 	iSelectButtonX = 435;
@@ -434,11 +438,6 @@ public bool ChangeLoginPasswordAtEpaces()
 	main.WriteCaptureFile("Clicking Button '" + main.webScript.SubmitPasswordButton + "' to change password", 0);
 	main.webDriver.ClickButton(main.webScript.SubmitPasswordButton);
 
-	// Record Password Change Has Been Made in Status File
-	main.WriteStatusFile("PasswordChange", main.sNewPassword);
-	// Record Changed Password in Current Transmission
-	main.sPassword = main.sNewPassword;
-
     }
     catch(Exception exc)
     {
@@ -601,6 +600,7 @@ public void SelectUploadFile()
     Cursor.Position = new Point(origin.X + iSelectButtonX, Location.Y + iSelectButtonY);
     Cursor.Clip   = new Rectangle(Location, Size);
     main.ClickLeftMouseButtonGeneric(Cursor.Position.X, Cursor.Position.Y);
+    Cursor.Clip = Rectangle.Empty;
 
 }
 
@@ -614,6 +614,7 @@ public void SubmitUploadFile()
         Cursor.Position = new Point(origin.X + iSubmitButtonX, Location.Y + iSubmitButtonY);
         Cursor.Clip   = new Rectangle(Location, Size);
         main.ClickLeftMouseButtonGeneric(Cursor.Position.X, Cursor.Position.Y);
+        Cursor.Clip = Rectangle.Empty;
     }
     else
     {
@@ -710,10 +711,19 @@ public bool UploadEcsClaimFiles()
 	DirectoryInfo dir = new DirectoryInfo(main.webScript.UploadDirectory);
 	FileInfo[] files = dir.GetFiles("*.*");
 
-	main.iFilesUploaded = 0;
+	if(iUploadFile == 0)
+	{
+	    main.iFilesUploaded = 0;
+	}
 
 	foreach(FileInfo file in files)
 	{
+	    // One file a visit of the upload page: the next one follows this one's answer
+	    if(Array.IndexOf(files, file) < iUploadFile)
+	    {
+		continue;
+	    }
+	    iUploadFile++;
 	    main.sCurrentUploadFile = file.FullName;
 
 	    // Record File Upload Attempt
@@ -723,7 +733,9 @@ public bool UploadEcsClaimFiles()
 	    // Set Batch Type in Select Box Before Choosing file
 	    main.WriteCaptureFile("Setting batch type selection '" + main.webScript.BatchTypeSelectBox + "' to '" + main.sBatchType + "'", 0);
 	     main.webDriver.SetDropBoxValueAlternate(main.webScript.BatchTypeSelectBox, main.sBatchType);
+	    tAutoUpload = new Thread(AutoUpload);
 	    tAutoUpload.Start(main);
+	    return true;
 	}
 	return true;
     }
@@ -801,6 +813,18 @@ private void webBrowser_DocumentCompleted_LoginPage(object sender, WebBrowserDoc
 private void webBrowser_DocumentCompleted_ClickedHere(object sender, WebBrowserDocumentCompletedEventArgs e)
 {
     webBrowser.DocumentCompleted -= this.webBrowser_DocumentCompleted_ClickedHere;
+    if(!main.webDriver.CheckPageForMessage(main.webScript.PasswordChangeSuccessMessage))
+    {
+	main.WriteErrorFile("Password Change Failed", 5);
+	main.WriteActivityFile("Password Change Failed");
+	main.WriteCaptureFile("Password Change Failed", 0);
+	base.Dispose();
+	return;
+    }
+    // Record Password Change Has Been Made in Status File
+    main.WriteStatusFile("PasswordChange", main.sNewPassword);
+    // Record Changed Password in Current Transmission
+    main.sPassword = main.sNewPassword;
     if(LoggedInToWebsite())
     {
 	webBrowser.DocumentCompleted -= this.webBrowser_DocumentCompleted_LoginPage;
@@ -851,6 +875,8 @@ private void webBrowser_DocumentCompleted_UploadFile(object sender, WebBrowserDo
 	{
 	     
 	    bServerError = false;
+	    // Upload the same file again
+	    iUploadFile--;
 	    webBrowser.DocumentCompleted += this.webBrowser_DocumentCompleted_UploadPage;
 	    
 	    tAutoUpload = new Thread(AutoUpload);
@@ -874,7 +900,13 @@ private void webBrowser_DocumentCompleted_UploadFile(object sender, WebBrowserDo
 		File.WriteAllText(WEB_ECS_MCDNY_WAIT_UPLOAD, main.iWaitUpload.ToString());
 	    }
 	    
-	    if(main.CheckIfDoingDownload(main.sTransmitMode) == true)
+	    // Upload the next file of the upload folder, if there is one
+	    if(iUploadFile < new DirectoryInfo(main.webScript.UploadDirectory).GetFiles("*.*").Length)
+	    {
+		webBrowser.DocumentCompleted += this.webBrowser_DocumentCompleted_UploadPage;
+		NavigateToUploadPage();
+	    }
+	    else if(main.CheckIfDoingDownload(main.sTransmitMode) == true)
 	    {
 		webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(this.webBrowser_DocumentCompleted_DownloadPage);
 		NavigateToDownloadPage();

@@ -74,6 +74,8 @@ namespace WebEngine
             WriteCaptureLogMessage("Web Driver method WaitForPageLoad() accessed", 0);
             for (int i = 0; webBrowser.IsBusy && i < 600; i++)
             {
+                // Let the browser on this thread go on loading
+                Application.DoEvents();
                 Thread.Sleep(100);
             }
             WriteCaptureLogMessage("Web Driver method WaitForPageLoad() complete", 0);
@@ -125,7 +127,7 @@ namespace WebEngine
         {
             foreach (HtmlElement element in webBrowser.Document.All)
             {
-                if (element.Name.Equals(sElementName) || element.Id.Equals(sElementName))
+                if (sElementName.Equals(element.Name) || sElementName.Equals(element.Id))
                 {
                     return element;
                 }

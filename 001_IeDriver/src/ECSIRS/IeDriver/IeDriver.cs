@@ -49,7 +49,7 @@ namespace WebEcs
 		// Local data members
 
 		// True to forcibly finish off the WaitForPage() function
-		bool bWaitTimerCanceled;
+		volatile bool bWaitTimerCanceled;
 
 		/// <summary>
 		/// Empty constructor, instantiate InternetExplorer class for IE7 (default).
@@ -74,7 +74,14 @@ namespace WebEcs
 		/// </summary>
 		~IeDriver()
 		{
-			this.ieMain.Quit();
+			try
+			{
+				this.ieMain.Quit();
+			}
+			catch (Exception)
+			{
+				// The browser was already quit or closed
+			}
 		}
 
 
@@ -335,7 +342,9 @@ namespace WebEcs
 			waittimer.Interval = 5000; //5 secs
 			waittimer.Start();
 
-			while (ieMain.ReadyState != tagREADYSTATE.READYSTATE_COMPLETE || ieMain.Busy == true)
+			// Wait no more than 60 seconds, as WaitForPage() does
+			DateTime dtTimeOut = DateTime.Now.AddSeconds(60);
+			while ((ieMain.ReadyState != tagREADYSTATE.READYSTATE_COMPLETE || ieMain.Busy == true) && DateTime.Now < dtTimeOut)
 			{
 			}
 			waittimer.Stop();
@@ -351,6 +360,7 @@ namespace WebEcs
 		public bool WaitForPage()
 		{
 			WriteCaptureLogMessage("IE Driver method WaitForPage() accessed", 0);
+			bWaitTimerCanceled = false;
 			System.Timers.Timer waittimer = new System.Timers.Timer();
 			waittimer.Elapsed += new System.Timers.ElapsedEventHandler(OnWaitTimer);
 			waittimer.Interval = 5000; //5 secs
@@ -391,10 +401,12 @@ namespace WebEcs
 		/// <param name="e"></param>
 		private void OnWaitTimer(object sender, System.Timers.ElapsedEventArgs e)
 		{
-			WriteCaptureLogMessage("Waiting for page to load/refresh ...", 0);
+			lock (this)
+			{
+				WriteCaptureLogMessage("Waiting for page to load/refresh ...", 0);
 
-			WriteActivityFile("Web page loading");
-
+				WriteActivityFile("Web page loading");
+			}
 		}
 
 
@@ -406,10 +418,12 @@ namespace WebEcs
 		/// <param name="e"></param>
 		private void OnCancelTimer(object sender, System.Timers.ElapsedEventArgs e)
 		{
-			WriteCaptureLogMessage("Could not load the web page", 0);
+			lock (this)
+			{
+				WriteCaptureLogMessage("Could not load the web page", 0);
 
-			WriteActivityFile("Web page not loading, aborting wait operation");
-
+				WriteActivityFile("Web page not loading, aborting wait operation");
+			}
 			bWaitTimerCanceled = true;
 		}
 
@@ -1656,6 +1670,7 @@ namespace WebEcs
 					WriteCaptureLogMessage("Could not find option '" + SelectedValue + "' for drop box '" + DropBoxName + "'", 0);
 					Console.WriteLine("Unable to set drop box value. Possible causes: Drop box " + DropBoxName + " not found or " + SelectedValue + " is an invalid selection in the drop box");
 					WriteCaptureLogMessage("IE Driver method SetDropBoxSelectedValue() complete", 0);
+					return "";
 				}
 			}// End while()
 			WriteCaptureLogMessage("IE Driver method SetDropBoxSelectedValue() complete", 0);
@@ -1678,6 +1693,8 @@ namespace WebEcs
 				System.Collections.IEnumerator en = coll.GetEnumerator();
 
 				bFoundDropBox = false;
+				// Search again only after a selected option was taken out
+				error = 0;
 				while (en.MoveNext()) 
 				{
 					mshtml.IHTMLElement element = (mshtml.IHTMLElement) en.Current;
@@ -1703,6 +1720,7 @@ namespace WebEcs
 								else
 								{
 									element.outerText="";
+									error = -1;
 								}
 							}
 						}
@@ -1739,6 +1757,8 @@ namespace WebEcs
 				System.Collections.IEnumerator en = coll.GetEnumerator();
 
 				bFoundDropBox = false;
+				// Search again only after a selected option was taken out
+				error = 0;
 				while (en.MoveNext()) 
 				{
 					mshtml.IHTMLElement element = (mshtml.IHTMLElement) en.Current;
@@ -1764,6 +1784,7 @@ namespace WebEcs
 								else
 								{
 									element.outerText="";
+									error = -1;
 								}
 							}
 						}
@@ -2715,7 +2736,7 @@ namespace WebEcs
         /// </summary>
         /// <param name="sFileUrl"></param>
         /// <param name="sFilePath"></param>
-        public void SaveFileAs(string sFileUrl, string sFilePath)
+        public bool SaveFileAs(string sFileUrl, string sFilePath)
         {
             object objLocationUrl = new object();
             object objFilePath = new object();
@@ -2725,10 +2746,12 @@ namespace WebEcs
                 objLocationUrl = sFileUrl.ToString();
                 objFilePath = sFilePath.ToString();
                 ieMain.ExecWB(SHDocVw.OLECMDID.OLECMDID_SAVEAS, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref objLocationUrl, ref objFilePath);
+                return true;
             }
             catch (Exception e)
             {
                 WriteCaptureLogMessage("SaveFileAs: " + e.Message, 0);
+                return false;
             }
         }
 

@@ -824,6 +824,10 @@ namespace WebEcs
                     WriteActivityFile("Password Change Success");
                     WriteCaptureFile("Password Change Success", 0);
                 }
+                else
+                {
+                    return false;
+                }
 
                 //**********************
                 //    Change Success
@@ -966,8 +970,16 @@ namespace WebEcs
                     iFilesUploaded = iSentCountAfter - iSentCountBefore;
                     WriteCaptureFile("" + iFilesUploaded + " Files have been uploaded", 0);
 
-                    WriteCaptureFile("Deleting " + sCurrentUploadFile + " from upload folder", 0);
-                    File.Delete(sCurrentUploadFile);
+                    // Delete the upload files only when the sent list shows them all
+                    if (iFilesUploaded >= filearray.Length)
+                    {
+                        foreach (FileInfo file in filearray)
+                        {
+                            sCurrentUploadFile = file.FullName;
+                            WriteCaptureFile("Deleting " + sCurrentUploadFile + " from upload folder", 0);
+                            File.Delete(sCurrentUploadFile);
+                        }
+                    }
                     Thread.Sleep(1000);
 
                     bUploadTransmitted = true;
