@@ -733,7 +733,6 @@ public bool UploadEcsClaimFiles()
 	    // Set Batch Type in Select Box Before Choosing file
 	    main.WriteCaptureFile("Setting batch type selection '" + main.webScript.BatchTypeSelectBox + "' to '" + main.sBatchType + "'", 0);
 	     main.webDriver.SetDropBoxValueAlternate(main.webScript.BatchTypeSelectBox, main.sBatchType);
-	    tAutoUpload = new Thread(AutoUpload);
 	    tAutoUpload.Start(main);
 	    return true;
 	}
@@ -904,6 +903,7 @@ private void webBrowser_DocumentCompleted_UploadFile(object sender, WebBrowserDo
 	    if(iUploadFile < new DirectoryInfo(main.webScript.UploadDirectory).GetFiles("*.*").Length)
 	    {
 		webBrowser.DocumentCompleted += this.webBrowser_DocumentCompleted_UploadPage;
+		tAutoUpload = new Thread(AutoUpload);
 		NavigateToUploadPage();
 	    }
 	    else if(main.CheckIfDoingDownload(main.sTransmitMode) == true)
