@@ -336,7 +336,7 @@ public bool LoggedInToWebsite()
 	main.WriteCaptureFile("Checking for login success", 0);
 	if(main.webDriver.CheckPageForError(main.webScript.LoginFailedMessage))
 	{
-	    main.WriteErrorFile("Login failed, invalid username/password!", 5);
+	    main.WriteErrorFile("Login failed, invalid username/password!", USER_LOGIN_ERROR);
 	    main.WriteActivityFile("Login failed, invalid username/password!");
 
 	    main.WriteCaptureFile("Cannot login: Invalid username or password", 0);
@@ -345,7 +345,7 @@ public bool LoggedInToWebsite()
 	}
 	else if(main.webDriver.CheckPageForError(main.webScript.NoUsernameMessage))
 	{
-	    main.WriteErrorFile("Login failed, no username entered!", 5);
+	    main.WriteErrorFile("Login failed, no username entered!", USER_LOGIN_ERROR);
 	    main.WriteActivityFile("Login failed, no username entered!");
 
 	    main.WriteCaptureFile("Cannot login: no username entered", 0);
@@ -354,7 +354,7 @@ public bool LoggedInToWebsite()
 	}
 	else if(main.webDriver.CheckPageForError(main.webScript.NoPasswordMessage))
 	{
-	    main.WriteErrorFile("Login failed, no password entered!", 5);
+	    main.WriteErrorFile("Login failed, no password entered!", USER_LOGIN_ERROR);
 	    main.WriteActivityFile("Login failed, no password entered!");
 
 	    main.WriteCaptureFile("Cannot login: no password entered", 0);
@@ -363,7 +363,7 @@ public bool LoggedInToWebsite()
 	}
 	else if(main.webDriver.CheckPageForError(main.webScript.NoAgreementMessage))
 	{
-	    main.WriteErrorFile("Login failed, confidentiality regulations agreement not checked!", 5);
+	    main.WriteErrorFile("Login failed, confidentiality regulations agreement not checked!", USER_LOGIN_ERROR);
 	    main.WriteActivityFile("Login failed, confidentiality regulations agreement not checked!");
 
 	    main.WriteCaptureFile("Cannot login: Invalid username or password", 0);
@@ -407,7 +407,7 @@ public bool CheckForEpacesWebPage()
 	    main.WriteActivityFile("Not Authorized to view web page");
 	    main.WriteCaptureFile("Not Authorized to view web page", 0);
 	    
-	    main.WriteErrorFile("Not Authorized to view web page", 5);
+	    main.WriteErrorFile("Not Authorized to view web page", USER_LOGIN_ERROR);
 	    return false;
 	}
 	return false;
@@ -555,7 +555,7 @@ public bool NavigatedToWebsite()
     {
 	if(main.webDriver.CheckPageForError(main.webScript.UrlNotRetrievedMessage) == true)
 	{
-	    main.WriteErrorFile("Cannot access '" + sUrl + "' !", 3);
+	    main.WriteErrorFile("Cannot access '" + sUrl + "' !", URL_ACCESS_ERROR);
 	    main.WriteActivityFile("The URL could not be retrieved!");
 	    main.WriteCaptureFile("The URL could not be retrieved, Cannot connect to ECS Website", 0);
 	    
@@ -649,7 +649,7 @@ public bool UploadedEcsClaimFile()
 	    if(main.webDriver.CheckPageForMessage(main.webScript.ReferenceIdMessage))
 	    {
 		string sTrackingNumber = main.webDriver.GetBoldTextContentsInParagraph(main.webScript.ReferenceIdMessage);
-		main.WriteStatusFile("TrackingNumber", sTrackingNumber);
+		main.WriteStatusFile(WebEcsBase.WEB_ECS_TRACKING_NUMBER, sTrackingNumber);
 	    }
 	   bResult = true;
 	}
@@ -658,7 +658,7 @@ public bool UploadedEcsClaimFile()
 	    main.WriteActivityFile("Claims file was rejected due to improper format");
 
 	    main.WriteCaptureFile("Claims file was rejected due to improper format", 0);
-	    main.WriteErrorFile("Claims file was rejected due to improper format", 7);
+	    main.WriteErrorFile("Claims file was rejected due to improper format", TRANSFER_ERROR);
 	    bResult =  false;
 	}
 	else if(main.webDriver.CheckPageForMessage(main.webScript.SubmitErrorMessage))
@@ -670,7 +670,7 @@ public bool UploadedEcsClaimFile()
 		main.WriteActivityFile("Inbound batch submission is currently unavailable");
 
 		main.WriteCaptureFile("Inbound batch submission is currently unavailable", 0);
-		main.WriteErrorFile("Inbound batch submission is currently unavailable", 6);
+		main.WriteErrorFile("Inbound batch submission is currently unavailable", WEBSITE_ERROR);
 	        
 	    }
 	    bResult =  false;
@@ -681,7 +681,7 @@ public bool UploadedEcsClaimFile()
 	    main.WriteActivityFile("Server Error occurred with upload file submission");
 
 	    main.WriteCaptureFile("Server Error occurred with upload file submission", 0);
-	    main.WriteErrorFile("Server Error occurred with upload file submission", 6);
+	    main.WriteErrorFile("Server Error occurred with upload file submission", WEBSITE_ERROR);
 	    bServerError = true;
 	    bResult =  false;
 	}
@@ -814,14 +814,14 @@ private void webBrowser_DocumentCompleted_ClickedHere(object sender, WebBrowserD
     webBrowser.DocumentCompleted -= this.webBrowser_DocumentCompleted_ClickedHere;
     if(!main.webDriver.CheckPageForMessage(main.webScript.PasswordChangeSuccessMessage))
     {
-	main.WriteErrorFile("Password Change Failed", 5);
+	main.WriteErrorFile("Password Change Failed", USER_LOGIN_ERROR);
 	main.WriteActivityFile("Password Change Failed");
 	main.WriteCaptureFile("Password Change Failed", 0);
 	base.Dispose();
 	return;
     }
     // Record Password Change Has Been Made in Status File
-    main.WriteStatusFile("PasswordChange", main.sNewPassword);
+    main.WriteStatusFile(WebEcsBase.WEB_ECS_PASSWORD_CHANGE, main.sNewPassword);
     // Record Changed Password in Current Transmission
     main.sPassword = main.sNewPassword;
     if(LoggedInToWebsite())

@@ -648,7 +648,7 @@ namespace WebEcs
                     //******************************* 
                     WriteActivityFile("Not Authorized to view web page");
                     WriteCaptureFile("Not Authorized to view web page", 0);
-                    WriteErrorFile("Not Authorized to view web page", 5);
+                    WriteErrorFile("Not Authorized to view web page", USER_LOGIN_ERROR);
                     return false;
                 }
 
