@@ -1143,16 +1143,16 @@ namespace WebEcs
                         bSaveFileAsDialog = false;
                         bDownloadCompleteDialog = false;
 
-                        WriteActivityFile("Attempting to download file '" + sNameListArray.GetValue(iNextFile) + "'");
-                        WriteCaptureFile("Clicking link to download file '" + sNameListArray.GetValue(iNextFile) + "'", 0);
+                        WriteActivityFile("Attempting to download file '" + sNameListArray[iNextFile] + "'");
+                        WriteCaptureFile("Clicking link to download file '" + sNameListArray[iNextFile] + "'", 0);
 
                         if (ieDriver.ClickLink(sLink, false))
                         {
                             WaitForFileDownload();
 
-                            if (CheckIfFileDownloaded(sNameListArray.GetValue(iNextFile).ToString()))
+                            if (CheckIfFileDownloaded(sNameListArray[iNextFile]))
                             { 
-                                WriteActivityFile("File '" + sNameListArray.GetValue(iNextFile) + "' downloaded");
+                                WriteActivityFile("File '" + sNameListArray[iNextFile] + "' downloaded");
                             }
 
                             WriteCaptureFile("" + iFilesDownloaded + " Files have now been downloaded", 0);
@@ -1160,10 +1160,10 @@ namespace WebEcs
                         }
                         else
                         {
-                            WriteCaptureFile("Could not click link for download file '" + sNameListArray.GetValue(iNextFile) + "'", 0);
+                            WriteCaptureFile("Could not click link for download file '" + sNameListArray[iNextFile] + "'", 0);
                         }
                     }
-                    iNextFile++; ;
+                    iNextFile++;
                 }
                 return true;
             }
