@@ -3054,19 +3054,19 @@ namespace WebEcs
             System.Collections.IEnumerator en = coll.GetEnumerator(); 
             while (en.MoveNext())
             {
-                mshtml.IHTMLElement ie = (mshtml.IHTMLElement)en.Current;
-                if ((ie != null) && (ie.tagName.Equals("INPUT")))
+                mshtml.IHTMLElement element = (mshtml.IHTMLElement)en.Current;
+                if ((element != null) && (element.tagName.Equals("INPUT")))
                 {
-                    objInput = ie as mshtml.HTMLInputElement;
+                    objInput = element as mshtml.HTMLInputElement;
                     if (objInput.value.ToUpper().IndexOf(sInputElementValue.ToUpper()) >= 0)
                     {
-                        ie.click();
+                        element.click();
                     }
                     // Search the InputString and click it
-                    String InputString = ie.outerHTML;
+                    String InputString = element.outerHTML;
                     if (InputString.ToUpper().IndexOf(sInputElementValue.ToUpper()) >= 0)
                     {
-                        ie.click();
+                        element.click();
                     }
                 }
             }
