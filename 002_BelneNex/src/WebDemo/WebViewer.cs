@@ -716,13 +716,10 @@ public bool UploadEcsClaimFiles()
 	    main.iFilesUploaded = 0;
 	}
 
-	foreach(FileInfo file in files)
+	// One file a visit of the upload page: the next one follows this one's answer
+	if(iUploadFile < files.Length)
 	{
-	    // One file a visit of the upload page: the next one follows this one's answer
-	    if(Array.IndexOf(files, file) < iUploadFile)
-	    {
-		continue;
-	    }
+	    FileInfo file = files[iUploadFile];
 	    iUploadFile++;
 	    main.sCurrentUploadFile = file.FullName;
 
@@ -734,7 +731,6 @@ public bool UploadEcsClaimFiles()
 	    main.WriteCaptureFile("Setting batch type selection '" + main.webScript.BatchTypeSelectBox + "' to '" + main.sBatchType + "'", 0);
 	     main.webDriver.SetDropBoxValueAlternate(main.webScript.BatchTypeSelectBox, main.sBatchType);
 	    tAutoUpload.Start(main);
-	    return true;
 	}
 	return true;
     }
